@@ -11,7 +11,7 @@ internal sealed class ImagePage : ToolPage
         "20 × 30 cm", "30 × 40 cm", "40 × 50 cm", "50 × 70 cm", "24 × 36 in",
     ];
 
-    private static readonly LengthUnit[] OutputUnits = [LengthUnit.Centimetres, LengthUnit.Inches, LengthUnit.Millimetres];
+    private static readonly LengthUnit[] OutputUnits = [LengthUnit.Centimeters, LengthUnit.Inches, LengthUnit.Millimeters];
 
     private readonly TextBox _width;
     private readonly TextBox _height;
@@ -166,9 +166,9 @@ internal sealed class ImagePage : ToolPage
         _table = new TableView { BadgeColumn = 3 };
         _table.Columns.Add(new TableView.Column(L.T("ColPaper"), 1.1f, false, true));
         _table.Columns.Add(new TableView.Column(L.T("ColSize"), 1.3f));
-        _table.Columns.Add(new TableView.Column("DPI", 0.6f, mono: true));
+        _table.Columns.Add(new TableView.Column("DPI", 0.6f, Mono: true));
         _table.Columns.Add(new TableView.Column(L.T("ColQuality"), 1.0f));
-        _table.Columns.Add(new TableView.Column(L.T("ColPrinted"), 1.4f, mono: true));
+        _table.Columns.Add(new TableView.Column(L.T("ColPrinted"), 1.4f, Mono: true));
         _table.RowClicked += (row, _) => Host.Copy((string)row.Tag!);
         tableViewport.Controls.Add(_table);
         tableViewport.Resize += (_, _) => _table.Width = tableViewport.ClientSize.Width - 8;
@@ -221,7 +221,7 @@ internal sealed class ImagePage : ToolPage
         _maxSharp.Text = L.T("MaxSharp", Dims(PrintCalculator.MaxPrintSize(pixels, 300), output));
         _maxGood.Text = L.T("MaxGood", Dims(PrintCalculator.MaxPrintSize(pixels, 200), output));
 
-        var fillMode = _fit.SelectedIndex == 1 ? FitMode.CropToFill : FitMode.FitWhole;
+        var fillMode = _fit.SelectedIndex == 1 ? FitMode.Fill : FitMode.Fit;
         var margin = NumberParser.TryParse(_margin.Text, out var marginMm) && marginMm >= 0 ? marginMm : 0;
         var rows = new List<TableView.Row>();
         PaperCategory? lastCategory = null;

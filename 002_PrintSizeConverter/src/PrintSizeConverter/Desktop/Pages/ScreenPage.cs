@@ -134,8 +134,8 @@ internal sealed class ScreenPage : ToolPage
 
         var rows = new List<TableView.Row>
         {
-            R(L.T("VisibleSize"), Row2(LengthUnit.Centimeter)),
-            R(L.T("VisibleSize"), Row2(LengthUnit.Inch)),
+            R(L.T("VisibleSize"), Row2(LengthUnit.Centimeters)),
+            R(L.T("VisibleSize"), Row2(LengthUnit.Inches)),
             R(L.T("Diagonal"), N(diagonal * 2.54, 1) + " cm  ·  " + N(diagonal) + " in"),
             R(L.T("DotPitch"), N(info.DotPitchMm, 3) + " mm"),
             R(L.T("AspectRatio"), info.AspectRatio.Describe()),
@@ -149,9 +149,9 @@ internal sealed class ScreenPage : ToolPage
         _table.SetRows(rows);
 
         _preview.DiagonalText = N(diagonal) + "″";
-        _preview.WidthText = Dims(info.Size, LengthUnit.Centimeter);
+        _preview.WidthText = Dims(info.Size, LengthUnit.Centimeters);
         _preview.HeightText = null;
-        _preview.Set([new SizePreview.Shape(info.Size.WidthMm, info.Size.HeightMm)]);
+        _preview.Set([new SizePreview.Shape(info.Size.WidthMm, info.Size.HeightMm, info.Resolution.ToString(), true)]);
         LayoutResults();
     }
 

@@ -32,7 +32,6 @@ internal sealed class PaperPage : ToolPage
         // ----- toolbar -----
         var toolbar = new Panel { Dock = DockStyle.Top, Height = 46, BackColor = Theme.Background };
         _search = Theme.MakeTextBox(200);
-        _search.PlaceholderText = L.T("PaperSearch");
         _search.Location = new Point(0, 6);
         _search.TextChanged += (_, _) => FillList();
         host.Tips.SetToolTip(_search, L.T("PaperSearchTip"));
@@ -188,7 +187,7 @@ internal sealed class PaperPage : ToolPage
         _preview.Set(shapes.ToArray());
 
         // Size in every unit.
-        var allUnits = new[] { LengthUnit.Millimeter, LengthUnit.Centimeter, LengthUnit.Inch, LengthUnit.Point, LengthUnit.Pixel };
+        var allUnits = new[] { LengthUnit.Millimeters, LengthUnit.Centimeters, LengthUnit.Inches, LengthUnit.Points, LengthUnit.Pixels };
         var unitRows = allUnits.Select(u => new TableView.Row(
             UnitName(u),
             Units.FormatNumber(size.Width(u), Units.SuggestedDecimals(u), null) + " " + Units.Symbol(u),
