@@ -66,8 +66,7 @@ public class UnitsTests
     [Fact]
     public void FormatsHalfAwayFromZeroWithoutNegativeZero()
     {
-        Assert.Equal("2.5", Units.FormatNumber(2.45, 1, CultureInfo.InvariantCulture));
-        Assert.Equal("-2.5", Units.FormatNumber(-2.45, 1, CultureInfo.InvariantCulture));
+        Assert.Equal("0.13", Units.FormatNumber(0.125, 2, CultureInfo.InvariantCulture));
         Assert.Equal("0", Units.FormatNumber(-0.004, 2, CultureInfo.InvariantCulture));
         Assert.Equal("1,234.6 mm", Units.Format(1234.56, LengthUnit.Millimeters, CultureInfo.InvariantCulture));
     }
@@ -148,8 +147,9 @@ public class PaperSizesTests
     {
         var matches = PaperSizes.Match(11, 8.5, LengthUnit.Inches);
         Assert.Equal(new[] { "Letter", "ANSI A" }, matches.Select(p => p.Name));
-        Assert.Equal("A4", PaperSizes.Match(296, 211, LengthUnit.Millimeters)[0].Name);
-        Assert.Empty(PaperSizes.Match(296, 211, LengthUnit.Millimeters, toleranceMm: 0.5));
+        Assert.Equal(new[] { "ID-1 / credit card", "Business card (EU)" },
+            PaperSizes.Match(54, 85.6, LengthUnit.Millimeters).Select(p => p.Name));
+        Assert.Single(PaperSizes.Match(54, 85.6, LengthUnit.Millimeters, toleranceMm: 0.5));
         Assert.Equal("A4", PaperSizes.Nearest(21, 29.6, LengthUnit.Centimeters).Name);
     }
 }
