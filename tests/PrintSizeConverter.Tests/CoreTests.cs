@@ -167,6 +167,7 @@ public class PrintCalculatorTests
         Assert.Equal(Orientation.Landscape, fit.Orientation);
         Assert.Equal(200, fit.Dpi, 6);
         Assert.Equal(100, PrintCalculator.Fit(wide, page, FitMode.Fill).Dpi, 6);
+        Assert.Equal(300, PrintCalculator.Dpi(wide, page), 6); // as it stands: 10 × 3.3 in fits in 10 × 15 in
     }
 
     [Fact]

@@ -75,7 +75,7 @@ public static class PrintCalculator
     {
         var h = size.Width(LengthUnit.Inches);
         var v = size.Height(LengthUnit.Inches);
-        return Math.Min(image.Width / h, image.Height / v);
+        return Math.Max(image.Width / h, image.Height / v);
     }
 
     /// <summary>
