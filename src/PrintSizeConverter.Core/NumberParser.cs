@@ -58,12 +58,12 @@ public static class NumberParser
 
         // --- Vulgar-fraction glyphs on the end: "2½", "½", "5¾" ---
 
-        double glyph = 0;
+        double fraction = 0;
         if (s.Length > 0 && TryVulgar(s[s.Length - 1], out double g))
         {
-            glyph = g;
+            fraction = g;
             s     = s.Substring(0, s.Length - 1).TrimEnd();
-            if (s.Length == 0) { value = negative ? -glyph : glyph; return true; }
+            if (s.Length == 0) { value = negative ? -fraction : fraction; return true; }
         }
         else
         {
@@ -85,16 +85,16 @@ public static class NumberParser
                     return false;
                 }
 
-                glyph = (double)num / den;
+                fraction = (double)num / den;
                 s     = whole.Trim();
 
-                if (s.Length == 0) { value = negative ? -glyph : glyph; return true; }
+                if (s.Length == 0) { value = negative ? -fraction : fraction; return true; }
             }
         }
 
         if (!TryPlain(s, culture, out double plain)) return false;
 
-        value = plain + glyph;
+        value = plain + fraction;
         if (negative) value = -value;
 
         return !double.IsNaN(value) && !double.IsInfinity(value);

@@ -73,9 +73,9 @@ public static class PrintCalculator
     /// </remarks>
     public static double Dpi(PixelSize image, PhysicalSize size)
     {
-        var h = size.Width(LengthUnit.Inches);
-        var v = size.Height(LengthUnit.Inches);
-        return Math.Max(image.Width / h, image.Height / v);
+        var width = size.Width(LengthUnit.Inches);
+        var height = size.Height(LengthUnit.Inches);
+        return Math.Max(image.Width / width, image.Height / height);
     }
 
     /// <summary>

@@ -221,7 +221,7 @@ internal sealed class ImagePage : ToolPage
         _maxSharp.Text = L.T("MaxSharp", Dims(PrintCalculator.MaxPrintSize(pixels, 300), output));
         _maxGood.Text = L.T("MaxGood", Dims(PrintCalculator.MaxPrintSize(pixels, 200), output));
 
-        var fillMode = _fit.SelectedIndex == 1 ? FitMode.Fill : FitMode.Fit;
+        var fitMode = _fit.SelectedIndex == 1 ? FitMode.Fill : FitMode.Fit;
         var margin = NumberParser.TryParse(_margin.Text, out var marginMm) && marginMm >= 0 ? marginMm : 0;
         var rows = new List<TableView.Row>();
         PaperCategory? lastCategory = null;
@@ -244,7 +244,7 @@ internal sealed class ImagePage : ToolPage
             };
 
             PrintFit fit;
-            try { fit = PrintCalculator.Fit(pixels, paper.Size, fillMode, margin, viewingMm); }
+            try { fit = PrintCalculator.Fit(pixels, paper.Size, fitMode, margin, viewingMm); }
             catch (ArgumentOutOfRangeException) // The margins leave no room for the photo.
             {
                 rows.Add(new TableView.Row([paper.Name, paper.Dimensions(System.Globalization.CultureInfo.CurrentCulture), "—", "", L.T("MarginTooBig")]) { Tag = paper.Name });

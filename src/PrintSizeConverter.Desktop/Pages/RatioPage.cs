@@ -72,9 +72,9 @@ internal sealed class RatioPage : ToolPage
 
         _width.TextChanged += (_, _) => FindRatio();
         _height.TextChanged += (_, _) => FindRatio();
-        _target.TextChanged += (_, _) => Resize2();
-        _newWidth.TextChanged += (_, _) => { if (!_updating) { _lastEditedHeight = false; Resize2(); } };
-        _newHeight.TextChanged += (_, _) => { if (!_updating) { _lastEditedHeight = true; Resize2(); } };
+        _target.TextChanged += (_, _) => ResizeToRatio();
+        _newWidth.TextChanged += (_, _) => { if (!_updating) { _lastEditedHeight = false; ResizeToRatio(); } };
+        _newHeight.TextChanged += (_, _) => { if (!_updating) { _lastEditedHeight = true; ResizeToRatio(); } };
 
         // ---- Common ratios ----
         var common = new CardPanel { Dock = DockStyle.Fill, AutoScroll = true };
@@ -105,7 +105,7 @@ internal sealed class RatioPage : ToolPage
 
         AddBody(common, Spacer(DockStyle.Left, 16), find);
         FindRatio();
-        Resize2();
+        ResizeToRatio();
     }
 
     internal static string RatioKey(string key) => key.Replace(':', 'x').Replace('.', '_');
@@ -131,7 +131,7 @@ internal sealed class RatioPage : ToolPage
             + "\n" + L.T("Ratio" + RatioKey(nearest.Key));
     }
 
-    private void Resize2()
+    private void ResizeToRatio()
     {
         if (_updating) return;
         if (!AspectRatio.TryParse(_target.Text, out var ratio))

@@ -124,7 +124,7 @@ internal sealed class ScreenPage : ToolPage
         SyncPreset();
 
         var info = Screens.Calculate(new PixelSize(pw, ph), diagonal);
-        string Row2(LengthUnit u) => Dims(info.Size, u);
+        string VisibleSizeIn(LengthUnit u) => Dims(info.Size, u);
 
         _ppi.Text = N(info.Ppi, 1) + " PPI";
         var named = Screens.FindResolution(info.Resolution);
@@ -134,8 +134,8 @@ internal sealed class ScreenPage : ToolPage
 
         var rows = new List<TableView.Row>
         {
-            R(L.T("VisibleSize"), Row2(LengthUnit.Centimeters)),
-            R(L.T("VisibleSize"), Row2(LengthUnit.Inches)),
+            R(L.T("VisibleSize"), VisibleSizeIn(LengthUnit.Centimeters)),
+            R(L.T("VisibleSize"), VisibleSizeIn(LengthUnit.Inches)),
             R(L.T("Diagonal"), N(diagonal * 2.54, 1) + " cm  ·  " + N(diagonal) + " in"),
             R(L.T("DotPitch"), N(info.DotPitchMm, 3) + " mm"),
             R(L.T("AspectRatio"), info.AspectRatio.Describe()),
