@@ -48,7 +48,7 @@ public sealed class PaperSize
 
     /// <summary>"8.5 × 11 in" or "210 × 297 mm".</summary>
     public string Dimensions(IFormatProvider provider = null)
-        => Size.ToString(NativeUnit, 96.0, provider);
+        => Size.ToString(NativeUnit, Units.ScreenDpi, provider);
 
     public override string ToString()
         => $"{Name} ({Dimensions(CultureInfo.InvariantCulture)})";

@@ -80,7 +80,7 @@ public static class PaperSizes
         double height,
         LengthUnit unit,
         double toleranceMm = 2,
-        double dpi = 96) =>
+        double dpi = Units.ScreenDpi) =>
         All
         .Select(p => (Paper: p, Error: Error(p.Size, Units.ToMillimeters(width, unit, dpi), Units.ToMillimeters(height, unit, dpi))))
         .Where(x => x.Error <= toleranceMm)
@@ -90,7 +90,7 @@ public static class PaperSizes
         .ToList();
 
     /// <summary>The single closest paper size.</summary>
-    public static PaperSize Nearest(double width, double height, LengthUnit unit, double dpi = 96) =>
+    public static PaperSize Nearest(double width, double height, LengthUnit unit, double dpi = Units.ScreenDpi) =>
         All.OrderBy(p => Error(p.Size, Units.ToMillimeters(width, unit, dpi), Units.ToMillimeters(height, unit, dpi)))
            .ThenBy(p => (int)p.Category)
            .First();
@@ -157,7 +157,7 @@ public static class PaperSizes
             list.Add(new PaperSize(name, category, w * 10, h * 10, LengthUnit.Centimeters, usage, aliases));
 
         void In(string name, PaperCategory category, double w, double h, string usage, string[] aliases) =>
-            list.Add(new PaperSize(name, category, w * 25.4, h * 25.4, LengthUnit.Inches, usage, aliases));
+            list.Add(new PaperSize(name, category, w * Units.MillimetersPerInch, h * Units.MillimetersPerInch, LengthUnit.Inches, usage, aliases));
 
         // ISO A series (ISO 216). Each A size is half the one above it.
 

@@ -149,7 +149,7 @@ public static class PrintCalculator
 
         const double oneArcminute = 0.0002908882086657216; // π / 180 / 60
         var theta = Math.Tan(oneArcminute);
-        var calculated = 25.4 / (viewingDistanceMm * theta);
+        var calculated = Units.MillimetersPerInch / (viewingDistanceMm * theta);
         return Math.Min(PhotoDpi, calculated);
     }
 

@@ -15,8 +15,8 @@ public sealed class ScreenInfo
         // Each side is its pixel count divided by the pixel density, in inches,
         // times an inch's worth of millimetres.
         Size = new PhysicalSize(
-            resolution.Width / Ppi * 25.4,
-            resolution.Height / Ppi * 25.4);
+            resolution.Width / Ppi * Units.MillimetersPerInch,
+            resolution.Height / Ppi * Units.MillimetersPerInch);
     }
 
     /// <summary>The screen's resolution, in pixels.</summary>
@@ -32,7 +32,7 @@ public sealed class ScreenInfo
     public PhysicalSize Size { get; }
 
     /// <summary>The size of one pixel, in millimetres.</summary>
-    public double DotPitchMm => 25.4 / Ppi;
+    public double DotPitchMm => Units.MillimetersPerInch / Ppi;
 
     /// <summary>The resolution's width-to-height aspect ratio.</summary>
     public AspectRatio AspectRatio => Resolution.AspectRatio;
@@ -49,14 +49,14 @@ public sealed class ScreenInfo
     /// just looks smoother, which is why a 4K TV is a sensible buy at 3 m
     /// and a waste at 60 cm.
     /// </remarks>
-    public double PixelsInvisibleBeyondMm => 25.4 / (Ppi * Math.Tan(0.0002908882086657216));
+    public double PixelsInvisibleBeyondMm => Units.MillimetersPerInch / (Ppi * Math.Tan(0.0002908882086657216));
 
     /// <summary>
     /// The display scaling the screen's density suggests: its ppi relative to 96,
     /// rounded to the nearest 25&#160;% and kept between 100 and 300&#160;%.
     /// </summary>
     public int SuggestedScalingPercent =>
-        Math.Max(100, Math.Min(300, (int)Math.Round(Ppi / 96 * 100 / 25.0, MidpointRounding.AwayFromZero) * 25));
+        Math.Max(100, Math.Min(300, (int)Math.Round(Ppi / Units.ScreenDpi * 100 / 25.0, MidpointRounding.AwayFromZero) * 25));
 }
 
 /// <summary>A common named resolution.</summary>

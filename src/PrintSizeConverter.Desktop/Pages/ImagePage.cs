@@ -186,7 +186,7 @@ internal sealed class ImagePage : ToolPage
 
     private void Recalculate()
     {
-        var dpi = ReadDpi(_dpi, 300);
+        var dpi = ReadDpi(_dpi, PrintCalculator.PhotoDpi);
         var output = OutputUnit;
         var needUnit = OutputUnits[Math.Max(0, _needUnit.SelectedIndex)];
 
@@ -218,7 +218,7 @@ internal sealed class ImagePage : ToolPage
         _printSize.Text = Dims(size, output);
         _printSub.Text = L.T("PrintSub", N(dpi), N(pixels.Megapixels), pixels.AspectRatio.Describe());
 
-        _maxSharp.Text = L.T("MaxSharp", Dims(PrintCalculator.MaxPrintSize(pixels, 300), output));
+        _maxSharp.Text = L.T("MaxSharp", Dims(PrintCalculator.MaxPrintSize(pixels, PrintCalculator.PhotoDpi), output));
         _maxGood.Text = L.T("MaxGood", Dims(PrintCalculator.MaxPrintSize(pixels, 200), output));
 
         var fitMode = _fit.SelectedIndex == 1 ? FitMode.Fill : FitMode.Fit;
@@ -237,7 +237,7 @@ internal sealed class ImagePage : ToolPage
             var viewingMm = _distance.SelectedIndex switch
             {
                 0 => PrintCalculator.TypicalViewingDistanceMm(paper.Size),
-                1 => 300.0,
+                1 => PrintCalculator.HandheldDistanceMm,
                 2 => 1000.0, // 1, 2 or 5 metres
                 3 => 2000.0,
                 _ => 5000.0,

@@ -161,7 +161,7 @@ internal sealed class PaperPage : ToolPage
 
     private void ShowDetail()
     {
-        double dpi = ReadDpi(_dpi, 300);
+        double dpi = ReadDpi(_dpi, PrintCalculator.PhotoDpi);
         Orientation o = _landscapeChosen ? Orientation.Landscape : Orientation.Portrait;
         var size = _selected.Size.WidthMm == _selected.Size.HeightMm ? _selected.Size : _selected.In(o);
 
@@ -211,8 +211,8 @@ internal sealed class PaperPage : ToolPage
         {
             var p = size.ToPixels(d);
             return new TableView.Row(N(d, 1) + " DPI" +
-                    (d == 300 ? "  ·  " + L.T("PrintQualityLabel") :
-                     d <= 96 ? "  ·  " + L.T("ScreenLabel") : ""),
+                    (d == PrintCalculator.PhotoDpi ? "  ·  " + L.T("PrintQualityLabel") :
+                     d <= Units.ScreenDpi ? "  ·  " + L.T("ScreenLabel") : ""),
                     Px(p), N(p.Megapixels, 1) + " MP")
             { Tag = Px(p), Highlight = d == dpi, Tooltip = L.T("ClickToCopy") };
         }));

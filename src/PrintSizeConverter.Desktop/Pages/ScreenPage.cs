@@ -140,7 +140,7 @@ internal sealed class ScreenPage : ToolPage
             R(L.T("DotPitch"), N(info.DotPitchMm, 3) + " mm"),
             R(L.T("AspectRatio"), info.AspectRatio.Describe()),
             R(L.T("TotalPixels"), Int(info.Resolution.Count) + "  ·  " + N(info.Resolution.Megapixels, 1) + " MP"),
-            R(L.T("PixelsInvisible"), N(info.PixelsInvisibleBeyondMm / 10, 0) + " cm  ·  " + N(info.PixelsInvisibleBeyondMm / 25.4, 0) + " in"),
+            R(L.T("PixelsInvisible"), N(info.PixelsInvisibleBeyondMm / 10, 0) + " cm  ·  " + N(info.PixelsInvisibleBeyondMm / Units.MillimetersPerInch, 0) + " in"),
             R(L.T("Scaling"), info.SuggestedScalingPercent + " %"),
             R(L.T("ScreenArea"), N(info.AreaCm2, 0) + " cm²"),
         };
