@@ -158,7 +158,7 @@ public static class NumberParser
         }
 
         return double.TryParse(canonical,
-                               System.Globalization.NumberStyles.AllowDecimalPoint,
+                               NumberStyles.AllowDecimalPoint,
                                CultureInfo.InvariantCulture,
                                out value);
     }

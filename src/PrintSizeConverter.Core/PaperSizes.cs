@@ -85,14 +85,14 @@ public static class PaperSizes
         .Select(p => (Paper: p, Error: Error(p.Size, Units.ToMillimeters(width, unit, dpi), Units.ToMillimeters(height, unit, dpi))))
         .Where(x => x.Error <= toleranceMm)
         .OrderBy(x => x.Error)
-        .ThenBy(x => (int)x.Paper.Category)
+        .ThenBy(x => x.Paper.Category)
         .Select(x => x.Paper)
         .ToList();
 
     /// <summary>The single closest paper size.</summary>
     public static PaperSize Nearest(double width, double height, LengthUnit unit, double dpi = Units.ScreenDpi) =>
         All.OrderBy(p => Error(p.Size, Units.ToMillimeters(width, unit, dpi), Units.ToMillimeters(height, unit, dpi)))
-           .ThenBy(p => (int)p.Category)
+           .ThenBy(p => p.Category)
            .First();
 
     /// <summary>
@@ -108,7 +108,7 @@ public static class PaperSizes
     /// <summary>Lower case letters and digits only: <c>"A4 paper"</c> becomes <c>"a4"</c>.</summary>
     private static string Key(string name)
     {
-        var key = new string(name.Trim().ToLowerInvariant()
+        return new string(name.Trim().ToLowerInvariant()
             .Replace("paper", "")
             .Replace("size", "")
             .Replace("format", "")
@@ -119,8 +119,6 @@ public static class PaperSizes
             .Replace("inch", "in")
             .Where(c => char.IsLetterOrDigit(c) || c is '.' or '#')
             .ToArray());
-
-        return key;
     }
 
     /// <summary>

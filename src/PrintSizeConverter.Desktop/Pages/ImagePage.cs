@@ -1,3 +1,5 @@
+using System.Globalization;
+
 namespace PrintSizeConverter.Desktop;
 
 /// <summary>What will this image look like on paper, and does it have the pixels?</summary>
@@ -30,7 +32,6 @@ internal sealed class ImagePage : ToolPage
     private readonly ComboBox _fit, _distance;
     private readonly TextBox _margin;
     private readonly TableView _table;
-    private readonly Panel _tableScroll;
 
     public ImagePage(MainForm host)
         : base(host, L.T("ImageTitle"), L.T("ImageSubtitle"))
@@ -161,7 +162,6 @@ internal sealed class ImagePage : ToolPage
 
         // Own scrolling viewport for the grid.
         var tableViewport = new Panel { Dock = DockStyle.Fill, AutoScroll = true, BackColor = Theme.Surface, Padding = new Padding(4, 0, 4, 8) };
-        _tableScroll = tableViewport;
 
         _table = new TableView { BadgeColumn = 3 };
         _table.Columns.Add(new TableView.Column(L.T("ColPaper"), 1.1f, false, true));
@@ -247,13 +247,13 @@ internal sealed class ImagePage : ToolPage
             try { fit = PrintCalculator.Fit(pixels, paper.Size, fitMode, margin, viewingMm); }
             catch (ArgumentOutOfRangeException) // The margins leave no room for the photo.
             {
-                rows.Add(new TableView.Row([paper.Name, paper.Dimensions(System.Globalization.CultureInfo.CurrentCulture), "—", "", L.T("MarginTooBig")]) { Tag = paper.Name });
+                rows.Add(new TableView.Row([paper.Name, paper.Dimensions(CultureInfo.CurrentCulture), "—", "", L.T("MarginTooBig")]) { Tag = paper.Name });
                 continue;
             }
 
             var quality = QualityName(fit.Quality);
             var fitted = Dims(fit.PrintedSize, output);
-            rows.Add(new TableView.Row([paper.Name, paper.Dimensions(System.Globalization.CultureInfo.CurrentCulture), N(fit.Dpi, 0), quality, fitted])
+            rows.Add(new TableView.Row([paper.Name, paper.Dimensions(CultureInfo.CurrentCulture), N(fit.Dpi, 0), quality, fitted])
             {
                 Badge = Theme.QualityColor(fit.Quality),
                 Tag = $"{paper.Name}: {N(fit.Dpi, 0)} DPI ({quality})",

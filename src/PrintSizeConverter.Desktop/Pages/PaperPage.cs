@@ -62,15 +62,14 @@ internal sealed class PaperPage : ToolPage
 
         // ----- left list -----
         var listCard = new CardPanel { Dock = DockStyle.Left, Width = 360, Padding = new Padding(4, 8, 4, 8) };
-        var listScroll = new Panel { Dock = DockStyle.Fill, AutoScroll = true, BackColor = Theme.Surface };
-        _listScroll = listScroll;
+        _listScroll = new Panel { Dock = DockStyle.Fill, AutoScroll = true, BackColor = Theme.Surface };
         _list = new TableView { ShowHeader = false, RowHeight = 32, Location = new Point(0, 0) };
         _list.Columns.Add(new TableView.Column("", 1.1f, false, true));
         _list.Columns.Add(new TableView.Column("", 1.3f, true));
         _list.RowClicked += (row, _) => { if (row.Tag is PaperSize p) Select(p); };
-        listScroll.Controls.Add(_list);
-        listScroll.Resize += (_, _) => _list.Width = listScroll.ClientSize.Width;
-        listCard.Controls.Add(listScroll);
+        _listScroll.Controls.Add(_list);
+        _listScroll.Resize += (_, _) => _list.Width = _listScroll.ClientSize.Width;
+        listCard.Controls.Add(_listScroll);
 
         // ----- detail -----
         _detail = new CardPanel { Dock = DockStyle.Fill, AutoScroll = true };
@@ -239,7 +238,7 @@ internal sealed class PaperPage : ToolPage
             _values.Bounds = new Rectangle(previewW, _valuesTitle.Bottom + 6, col, _values.ContentHeight);
             _dpiTitle.Location = new Point(previewW + 4, _values.Bottom + 14);
             _dpiTable.Bounds = new Rectangle(previewW, _dpiTitle.Bottom + 6, col, _dpiTable.ContentHeight);
-            int previewH = System.Math.Max(260, _dpiTable.Bottom - top);
+            int previewH = Math.Max(260, _dpiTable.Bottom - top);
             _preview.Bounds = new Rectangle(pad, top, details, previewH);
         }
         else

@@ -123,9 +123,8 @@ internal sealed class RatioPage : ToolPage
         _ratio.Text = described.TrimStart('≈', ' ');
 
         var nearest = ratio.Nearest();
-        string word = ratio.ToString();
         _ratioSub.Text = (described.StartsWith("≈", StringComparison.Ordinal)
-            ? L.T("ExactRatio", word) + "  ·  " : "")
+            ? L.T("ExactRatio", ratio.ToString()) + "  ·  " : "")
             + ratio.Value.ToString("0.####", CultureInfo.CurrentCulture) + " : 1  ·  "
             + (ratio.Orientation == Orientation.Portrait ? L.T("Portrait") : L.T("Landscape"))
             + "\n" + L.T("Ratio" + RatioKey(nearest.Key));
